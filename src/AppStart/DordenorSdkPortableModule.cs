@@ -24,6 +24,12 @@ namespace Dordenor.Sdk.Portable.AppStart
                 "Video.Analytics.PlatformAnalyticsClientConfig"
             };
 
+        public override Abstractions.Data.StringFileDefinition[] StringFilesDefinitions =>
+            new[]
+            {
+                new Abstractions.Data.StringFileDefinition { RegisterKey = "sdk", AssemblyPathToStringsDir = "Strings" }
+            };
+
         protected override void RegisterServices(ContainerBuilder builder)
         {
             base.RegisterServices(builder);

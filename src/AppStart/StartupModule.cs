@@ -8,7 +8,7 @@ namespace Dordenor.Sdk.Portable.AppStart
     using Dordenor.Sdk.Abstractions.AppStart;
     using Dordenor.Sdk.Portable.Logging;
 
-    public abstract class StartupModule : Module, IStartupModule
+    public abstract class StartupModule : Autofac.Module, IStartupModule
     {
         public abstract string ModuleName { get; }
 

@@ -35,7 +35,7 @@ namespace Dordenor.Sdk.Portable.Services.Implementations
             if (configuration == null || configuration?.FileArray?.Any() != true)
                 return new SpeedTestInfo
                 {
-                    Message = stringService.Format("errorOccurred"),
+                    Message = stringService.Format("sdk.errorOccurred"),
                     MeasuredSpeed = 0,
                     SpeedTo = 0
                 };
@@ -91,7 +91,7 @@ namespace Dordenor.Sdk.Portable.Services.Implementations
                         await sentryClient.CaptureAsync(new SentryEvent(e));
                         return new SpeedTestInfo
                         {
-                            Message = stringService.Format("errorOccurred"),
+                            Message = stringService.Format("sdk.errorOccurred"),
                             MeasuredSpeed = 0,
                             SpeedTo = 0
                         };

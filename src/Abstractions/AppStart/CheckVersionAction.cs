@@ -1,0 +1,7 @@
+namespace Dordenor.Sdk.Abstractions.AppStart
+{
+    public enum CheckVersionAction
+    {
+        AllowToContinue
+    }
+}

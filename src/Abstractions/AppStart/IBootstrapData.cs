@@ -1,0 +1,9 @@
+namespace Dordenor.Sdk.Abstractions.AppStart
+{
+    public interface IBootstrapData
+    {
+        CheckVersionData CheckVersionData { get; set; }
+
+        bool IsDeviceAllowed { get; set; }
+    }
+}

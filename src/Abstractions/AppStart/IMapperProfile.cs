@@ -1,0 +1,7 @@
+namespace Dordenor.Sdk.Abstractions.AppStart
+{
+    public interface IMapperProfile
+    {
+        void Configure();
+    }
+}

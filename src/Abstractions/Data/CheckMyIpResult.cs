@@ -1,0 +1,7 @@
+namespace Dordenor.Sdk.Abstractions.Data
+{
+    public class CheckMyIpResult
+    {
+        public string IpAddress { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Dordenor.Sdk.Abstractions.Data
+{
+    public enum ErrorType
+    {
+        Sdk,
+        Backend,
+        Native
+    }
+}

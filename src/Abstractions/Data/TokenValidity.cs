@@ -1,0 +1,8 @@
+namespace Dordenor.Sdk.Abstractions.Data
+{
+    public enum TokenValidity
+    {
+        NotValid,
+        Valid
+    }
+}

@@ -1,0 +1,18 @@
+namespace Dordenor.Sdk.Abstractions.Exceptions
+{
+    using System;
+
+    public class BackendApiException : Exception
+    {
+        public BackendApiException(string code, string messageCodename)
+            : base($"Backend result {code}: {messageCodename}")
+        {
+            this.Code = code;
+            this.MessageCodename = messageCodename;
+        }
+
+        public string Code { get; }
+
+        public string MessageCodename { get; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace Dordenor.Sdk.Abstractions.Exceptions
+{
+    using System;
+
+    public class NoConnectionException : Exception
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace Dordenor.Sdk.Abstractions.Services
+{
+    public interface IAssemblyFileService
+    {
+        T LoadFileFromAssembly<T>(string assemmblyPath, string filename);
+    }
+}

@@ -1,0 +1,9 @@
+namespace Dordenor.Sdk.Abstractions.Services
+{
+    public interface IDataTransferService
+    {
+        void SaveData(string key, object data);
+
+        object TryReadAndDeleteData(string key);
+    }
+}

@@ -1,0 +1,16 @@
+namespace Dordenor.Sdk.Abstractions.Services
+{
+    using System;
+    using System.Collections.Generic;
+
+    using Dordenor.Sdk.Abstractions.Definitions;
+
+    public interface IErrorsManager
+    {
+        ErrorDefinition GetErrorDefinition(Enum code);
+
+        ErrorDefinition GetErrorDefinition(Func<ErrorDefinition, bool> filter);
+
+        void RegisterErrors(IEnumerable<ErrorDefinition> errorDefinitions);
+    }
+}

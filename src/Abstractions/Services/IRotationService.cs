@@ -1,0 +1,6 @@
+namespace Dordenor.Sdk.Abstractions.Services
+{
+    public interface IRotationService
+    {
+    }
+}

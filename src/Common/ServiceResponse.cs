@@ -1,0 +1,7 @@
+namespace Dordenor.Common
+{
+    public class ServiceResponse
+    {
+        public ServiceResult Result { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Dordenor.Sdk.Portable.Extensions
+{
+    public static class StringExtensions
+    {
+        public static string RemoveBracelets(this string text)
+        {
+            return text.Replace("{", string.Empty).Replace("}", string.Empty);
+        }
+    }
+}

@@ -1,0 +1,6 @@
+namespace Dordenor.Go.Contracts.Messages
+{
+    public class GetProfileResponse
+    {
+    }
+}

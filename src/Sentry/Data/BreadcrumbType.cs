@@ -1,0 +1,8 @@
+namespace Dordenor.Sdk.Portable.Sentry.Data
+{
+    public enum BreadcrumbType
+    {
+        Default,
+        Http
+    }
+}

@@ -1,0 +1,9 @@
+namespace Dordenor.Sdk.Portable.Services
+{
+    using System.Threading.Tasks;
+
+    public interface ICacheProvider
+    {
+        Task ClearExpiredAsync();
+    }
+}

@@ -1,0 +1,10 @@
+namespace Dordenor.Sdk.Portable.Services.Implementations
+{
+    public class PolishCurrencyConfiguration : CultureCurrencyConfiguration
+    {
+        public PolishCurrencyConfiguration()
+            : base("pl-PL")
+        {
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace Dordenor.Sdk.Portable.Services.Implementations
+{
+    using Dordenor.Sdk.Abstractions.Services;
+
+    public class RotationService : IRotationService
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace Dordenor.Video.Contracts
+{
+    public class PlatformAnalyticsConfig
+    {
+        public GoogleAnalyticsConfig gaConfig { get; set; }
+    }
+}
