@@ -2,6 +2,7 @@ namespace Dordenor.Sdk.Portable.Tests
 {
     using System;
     using System.Collections.Generic;
+    using System.Linq;
     using System.Threading.Tasks;
 
     using Autofac;
@@ -9,10 +10,9 @@ namespace Dordenor.Sdk.Portable.Tests
     using Backend;
 
     using Dordenor.Sdk.Abstractions.Data;
+    using Dordenor.Sdk.Abstractions.Services;
     using Dordenor.Sdk.Portable.AppStart;
     using Dordenor.Sdk.Portable.Infrastructure;
-
-    using Xunit;
 
     /// <summary>
     /// The SDK started once for all tests, as an app starts it, against the backend stand-in.
@@ -47,6 +47,33 @@ namespace Dordenor.Sdk.Portable.Tests
         public static Task StartAsync() => Started.Value;
 
         public static T Resolve<T>() => AppContainer.Container.Resolve<T>();
+
+        /// <summary>
+        /// Runs the action while the ping host does not answer, as when the device is offline.
+        /// </summary>
+        public static async Task WhileOfflineAsync(Func<Task> action)
+        {
+            var connection = Resolve<IConnectionStateManager>();
+            var pingHost = Settings.PingHostUrl;
+            Settings.PingHostUrl = "localhost:1";
+            try
+            {
+                await connection.CheckInternetConnectionAsync();
+                await action();
+            }
+            finally
+            {
+                Settings.PingHostUrl = pingHost;
+                await connection.CheckInternetConnectionAsync();
+            }
+        }
+
+        public static async Task<List<string>> AlertsDuringAsync(Func<Task> action)
+        {
+            var before = Alerts.Messages.Count;
+            await action();
+            return Alerts.Messages.Skip(before).ToList();
+        }
 
         private static async Task StartOnceAsync()
         {

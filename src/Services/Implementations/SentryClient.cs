@@ -27,7 +27,8 @@ namespace Dordenor.Sdk.Portable.Services.Implementations
         private readonly HttpClient httpClient = new HttpClient();
         private readonly JsonSerializerSettings eventJsonSettings = new StandardJsonSerializerSettings
         {
-            Converters = { new StringEnumConverter(new CamelCaseNamingStrategy()) }
+            ContractResolver = new DefaultContractResolver { NamingStrategy = new SnakeCaseNamingStrategy() },
+        Converters = { new StringEnumConverter(new CamelCaseNamingStrategy()) }
         };
 
         private readonly AppSettings appSettings;
