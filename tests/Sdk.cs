@@ -2,6 +2,7 @@ namespace Dordenor.Sdk.Portable.Tests
 {
     using System;
     using System.Collections.Generic;
+    using System.IO;
     using System.Linq;
     using System.Threading.Tasks;
 
@@ -75,8 +76,17 @@ namespace Dordenor.Sdk.Portable.Tests
             return Alerts.Messages.Skip(before).ToList();
         }
 
+        /// <summary>
+        /// An entry of the app's blob cache whose time was up before the start.
+        /// </summary>
+        public static string ExpiredCacheEntry { get; } = Path.Combine(Path.GetTempPath(), "BlobCache", Settings.AppName, "expired-entry");
+
         private static async Task StartOnceAsync()
         {
+            Directory.CreateDirectory(Path.GetDirectoryName(ExpiredCacheEntry));
+            File.WriteAllText(ExpiredCacheEntry, "old");
+            File.SetLastWriteTimeUtc(ExpiredCacheEntry, DateTime.UtcNow.AddDays(-1));
+
             await BackendServer.Create(new[] { "--urls", Settings.ApiBaseUrl }).StartAsync();
             await Bootstrap.ConfigureEngineAsync(Settings, new DordenorSdkPortableModule(), new TestHostModule());
         }
