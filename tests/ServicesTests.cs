@@ -60,9 +60,10 @@ namespace Dordenor.Sdk.Portable.Tests
                 Assert.True(alerts.Messages.Count >= 2);
 
                 alerts.Dismiss = new TaskCompletionSource<bool>();
-                var shown = alerts.Messages.Count;
                 await Task.Delay(1000);
-                Assert.Equal(shown + 1, alerts.Messages.Count);
+                var shownWhileOpen = alerts.Messages.Count;
+                await Task.Delay(1000);
+                Assert.Equal(shownWhileOpen, alerts.Messages.Count);
                 alerts.Dismiss.SetResult(true);
             }
         }

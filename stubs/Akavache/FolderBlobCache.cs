@@ -9,13 +9,13 @@ namespace Akavache
 
     public class FolderBlobCache
     {
+        private readonly string folder;
+
         public FolderBlobCache(string folder)
         {
-            this.Folder = folder;
+            this.folder = folder;
             Directory.CreateDirectory(folder);
         }
-
-        public string Folder { get; }
 
         /// <summary>
         /// Drops the entries whose expiry has passed.
@@ -24,7 +24,7 @@ namespace Akavache
         {
             return Observable.Start(() =>
             {
-                foreach (var file in Directory.GetFiles(this.Folder))
+                foreach (var file in Directory.GetFiles(this.folder))
                 {
                     if (File.GetLastWriteTimeUtc(file) < DateTime.UtcNow)
                     {

@@ -14,7 +14,7 @@ namespace Dordenor.Sdk.Abstractions.Definitions
 
         public Enum Code { get; }
 
-        public string MessageKey { get; set; }
+        public string MessageKey { get; }
 
         public string BackendCode { get; set; }
 

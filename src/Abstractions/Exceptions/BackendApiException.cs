@@ -7,12 +7,6 @@ namespace Dordenor.Sdk.Abstractions.Exceptions
         public BackendApiException(string code, string messageCodename)
             : base($"Backend result {code}: {messageCodename}")
         {
-            this.Code = code;
-            this.MessageCodename = messageCodename;
         }
-
-        public string Code { get; }
-
-        public string MessageCodename { get; }
     }
 }

@@ -1,6 +1,5 @@
 namespace Dordenor.Sdk.Portable.Sentry.Data
 {
-    using System;
     using System.Collections.Generic;
 
     /// <summary>
@@ -13,8 +12,6 @@ namespace Dordenor.Sdk.Portable.Sentry.Data
             this.Category = category;
             this.Type = type;
         }
-
-        public DateTime Timestamp { get; } = DateTime.UtcNow;
 
         public string Category { get; }
 
