@@ -9,6 +9,7 @@ namespace Dordenor.Sdk.Portable.Services.Implementations
     using Dordenor.Sdk.Abstractions.DataModels;
     using Dordenor.Sdk.Abstractions.Services;
     using Dordenor.Sdk.Abstractions.Tiles;
+    using Newtonsoft.Json.Linq;
 
     public class TilesApiConnector : DordenorApiService, ITilesApiConnector
     {
@@ -33,7 +34,7 @@ namespace Dordenor.Sdk.Portable.Services.Implementations
             }).ConfigureAwait(false);
 
             var tiles = new List<BaseTileDataModel>();
-            foreach (var tile in response.ApiResponse?.Tiles ?? new List<Newtonsoft.Json.Linq.JObject>())
+            foreach (var tile in response.ApiResponse?.Tiles ?? new List<JObject>())
             {
                 var dataType = this.tilesManager.GetSerializationType(tile.Value<string>("Type"));
                 if (dataType != null)
