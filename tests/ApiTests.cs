@@ -3,6 +3,7 @@ namespace Dordenor.Sdk.Portable.Tests
     using System;
     using System.Collections.Generic;
     using System.Linq;
+    using System.Threading;
     using System.Threading.Tasks;
 
     using Backend;
@@ -14,6 +15,7 @@ namespace Dordenor.Sdk.Portable.Tests
     using Dordenor.Sdk.Portable.Extensions;
     using Dordenor.Sdk.Portable.Sentry.Data;
     using Dordenor.Sdk.Portable.Services;
+    using Dordenor.Sdk.Portable.Services.Implementations;
 
     using Newtonsoft.Json;
 
@@ -63,7 +65,9 @@ namespace Dordenor.Sdk.Portable.Tests
                     Skipped = (string)null,
                     Channel = new EntityIdentifier { Id = 3, Codename = "main" },
                     Owner = new ExternalEntityIdentifier { Id = 4, ExternalId = "e-1" },
-                    Tags = new List<string> { "x", "y" }
+                    Tags = new List<string> { "x", "y" },
+                    Ids = new List<int> { 1, 2 },
+                    Numbers = (IList<int>)new[] { 3, 4 }
                 },
                 PropertiesMap = new Dictionary<string, string> { { "Name", "q" } }
             });
@@ -71,7 +75,7 @@ namespace Dordenor.Sdk.Portable.Tests
             Assert.Equal(RequestStatusCode.Ok, post.StatusCode);
             Assert.Equal(JsonConvert.SerializeObject(args), post.ApiResponse.Body);
             Assert.True(get.ApiResponse.Result.Success);
-            Assert.Equal("?q=a+b&Channel.Codename=main&Owner.ExternalId=e-1&Tags=x,y", get.ApiResponse.Query);
+            Assert.Equal("?q=a+b&Channel.Codename=main&Owner.ExternalId=e-1&Tags=x,y&Ids=1,2&Numbers=3,4", get.ApiResponse.Query);
         }
 
         [Fact]
@@ -81,6 +85,11 @@ namespace Dordenor.Sdk.Portable.Tests
 
             var notFound = await GetAsync(client, "Missing");
             var serverError = await GetAsync(client, "Fail/500", new { message = "Boom" });
+            var silentServerError = await GetAsync(client, "Fail/500");
+            var slowClient = Sdk.Resolve<IHttpClientService>();
+            slowClient.SetApiBaseUrl(Sdk.Settings.ApiBaseUrl, Sdk.Settings.ApiVersion);
+            slowClient.SetTimeout(TimeSpan.FromMilliseconds(200));
+            var timedOut = await GetAsync(slowClient, "Echo", new { delay = 2000 });
             ApiResponseWrapper<EchoResponse> offline = null;
             await Sdk.WhileOfflineAsync(async () => offline = await GetAsync(client, "Echo"));
 
@@ -88,6 +97,9 @@ namespace Dordenor.Sdk.Portable.Tests
             Assert.Equal("What was asked for was not found.", notFound.StatusErrorMessage);
             Assert.Equal(RequestStatusCode.HttpException, serverError.StatusCode);
             Assert.Equal("Boom", serverError.StatusErrorMessage);
+            Assert.Equal("The server ran into an error.", silentServerError.StatusErrorMessage);
+            Assert.Equal(RequestStatusCode.TimeoutException, timedOut.StatusCode);
+            Assert.Equal("The server took too long to answer.", timedOut.StatusErrorMessage);
             Assert.Equal(RequestStatusCode.NoConnectionException, offline.StatusCode);
             Assert.Equal("No internet connection. Check your network and try again.", offline.StatusErrorMessage);
         }
@@ -112,6 +124,22 @@ namespace Dordenor.Sdk.Portable.Tests
             cancellation.CancelAllRequests();
             Assert.Equal(RequestStatusCode.OperationCancelled, (await byAll).StatusCode);
             Assert.Equal("The operation was cancelled.", (await byAll).StatusErrorMessage);
+        }
+
+        [Fact]
+        public async Task The_cancellation_registry_still_answers_after_a_repeated_id_or_a_disposed_source()
+        {
+            var cancellation = new RequestCancellationManager();
+            var id = Guid.NewGuid();
+            var source = new CancellationTokenSource();
+            Func<Action, Task> within = action => Task.Run(action).WaitAsync(TimeSpan.FromSeconds(5));
+
+            cancellation.AddRequest(id, source);
+            Assert.Throws<ArgumentException>(() => cancellation.AddRequest(id, new CancellationTokenSource()));
+            await within(() => Assert.Same(source, cancellation.GetTokenForRequest(id)));
+            source.Dispose();
+            await Assert.ThrowsAsync<ObjectDisposedException>(() => within(cancellation.CancelAllRequests));
+            await within(() => cancellation.DeleteRequest(id));
         }
 
         [Fact]
@@ -161,7 +189,7 @@ namespace Dordenor.Sdk.Portable.Tests
 
             var sentEvent = await LastEventAfterAsync(async () =>
             {
-                await client.DoPostAsync<object, EchoResponse>(new ApiRequestData<object> { TargetUrl = "Echo", ApiRequestArgs = new { Login = "ada", Password = "hunter2" } });
+                await client.DoPostAsync<object, EchoResponse>(new ApiRequestData<object> { TargetUrl = "Echo", ApiRequestArgs = new { Login = "ada", Password = "hunter2,x}y" } });
                 await new InvalidOperationException("boom").SendToSentryAsync(ErrorLevel.Warning);
             });
 
@@ -173,6 +201,7 @@ namespace Dordenor.Sdk.Portable.Tests
             Assert.Contains("network.request", sentEvent);
             Assert.Contains("Password\\\":\\\"********", sentEvent);
             Assert.DoesNotContain("hunter2", sentEvent);
+            Assert.DoesNotContain("x}y", sentEvent);
         }
 
         [Fact]

@@ -4,19 +4,20 @@ namespace Dordenor.Sdk.Portable.Sentry.Logging
 
     /// <summary>
     /// Masks the values of passwords, tokens and card numbers in an event's text, also where they
-    /// stand in a JSON body quoted inside the event's JSON.
+    /// stand in a JSON body quoted inside the event's JSON. A quoted value is masked up to its own
+    /// closing quote, whatever characters it holds.
     /// </summary>
     public class LogScrubber
     {
         private const string Mask = "********";
 
         private static readonly Regex SecretValue = new Regex(
-            @"((?:password|token|card_?number)\\?""?\s*[:=]\s*\\?""?)[^""\\&,}\r\n]+",
+            @"((?:password|token|card_?number)\\?""?\s*[:=]\s*)(?:(\\"")(?:\\\\(?:\\.|[^\\])|\\[^""\\]|[^""\\])*\\""|("")(?:\\.|[^""\\])*""|[^""\\&,}\r\n]+)",
             RegexOptions.IgnoreCase);
 
         public string Scrub(string text)
         {
-            return SecretValue.Replace(text, "$1" + Mask);
+            return SecretValue.Replace(text, "$1$2$3" + Mask + "$2$3");
         }
     }
 }

@@ -44,7 +44,8 @@ namespace Dordenor.Sdk.Portable.Services.Implementations
             GetProperties(properties, obj.GetType());
 
             var nameValuePairs = properties.Where(p => p.GetValue(obj, null) != null)
-                .Select(p => GetPropertyNameAndValue(obj, p, fieldsMap, funcs));
+                .Select(p => GetPropertyNameAndValue(obj, p, fieldsMap, funcs))
+                .Where(nameAndValue => nameAndValue != null);
 
             return string.Join("&", nameValuePairs.ToArray());
         }
@@ -83,7 +84,7 @@ namespace Dordenor.Sdk.Portable.Services.Implementations
             {
                 propertyNameAndValue = GetCommaDelimitedString<string>(property, fieldName, sourceObject);
             }
-            else if (property.PropertyType == typeof(IList<int>))
+            else if (property.PropertyType == typeof(IList<int>) || property.PropertyType == typeof(List<int>))
             {
                 propertyNameAndValue = GetCommaDelimitedString<int>(property, fieldName, sourceObject);
             }
@@ -142,9 +143,8 @@ namespace Dordenor.Sdk.Portable.Services.Implementations
 
         private static string GetCommaDelimitedString<T>(PropertyInfo property, string fieldName, object sourceObject)
         {
-            List<T> propertyValue = (List<T>)property.GetValue(sourceObject, null);
-            // An empty list returns null, which string.Join writes as an empty segment, giving a
-            // stray "&&" in the query.
+            IEnumerable<T> propertyValue = (IEnumerable<T>)property.GetValue(sourceObject, null);
+            // An empty list returns null, and ToGet leaves that property out of the query.
             if (propertyValue == null || !propertyValue.Any())
             {
                 return null;

@@ -154,13 +154,12 @@ namespace Dordenor.Sdk.Portable.Services.Implementations
         ex = new Exception();
         ex.Data.Add("Original exception type", exception?.GetType().FullName);
       }
-      // Data.Add throws on a duplicate key, so reusing an exception that already carries these
-      // keys fails here.
-      ex.Data.Add("Error code", errorCode);
-      ex.Data.Add("Original code", originalCode);
+      // Set by key, so an exception reported a second time gets its values overwritten.
+      ex.Data["Error code"] = errorCode;
+      ex.Data["Original code"] = originalCode;
 
       if (logId != null)
-        ex.Data.Add("Log id", logId);
+        ex.Data["Log id"] = logId;
 
       await ex.SendToSentryAsync(ErrorLevel.Fatal);
     }

@@ -256,6 +256,11 @@ namespace Dordenor.Sdk.Portable.Services.Implementations
       {
         respMsg = await httpClient.SendAsync(requestMessage, cancellationToken.Token).ConfigureAwait(false);
       }
+      catch (OperationCanceledException) when (!cancellationToken.IsCancellationRequested)
+      {
+        // Nobody cancelled this request, so the HttpClient's own timeout ran out.
+        throw new TimeoutException();
+      }
       finally
       {
         sw.Stop();
@@ -296,14 +301,9 @@ namespace Dordenor.Sdk.Portable.Services.Implementations
 
           resp.ApiResponse = JsonConvert.DeserializeObject<TOut>(errContentString, defaultJsonSerializerSettings);
 
-          // For 404, the message is replaced only when the body carries a display message;
-          // otherwise the generic HTTP text stays. For other codes a null Result throws, and the
-          // catch below swallows it.
-          if (resp.HttpStatusCode != HttpStatusCode.NotFound
-              || (resp.HttpStatusCode == HttpStatusCode.NotFound
-                  && !string.IsNullOrWhiteSpace(errContentString)
-                  && resp.ApiResponse != null
-                  && !string.IsNullOrWhiteSpace(resp.ApiResponse.Result.DisplayMessage)))
+          // The message is replaced only when the body carries a display message; otherwise the
+          // generic HTTP text stays.
+          if (!string.IsNullOrWhiteSpace(resp.ApiResponse?.Result?.DisplayMessage))
           {
             resp.StatusErrorMessage = resp.ApiResponse.Result.DisplayMessage;
           }
@@ -361,7 +361,8 @@ namespace Dordenor.Sdk.Portable.Services.Implementations
 
         if (requestMessage.Content != null && requestMessage.Method == HttpMethod.Post)
         {
-          // Reading the POST body logs its full content, including any credentials in it.
+          // The POST body goes into the breadcrumb as it is; the reporter's LogScrubber masks the
+          // password, token and card-number values in it before an event is sent.
           breadcrumb.Data.Add("content", await requestMessage.Content.ReadAsStringAsync());
         }
 

@@ -24,8 +24,15 @@ namespace Dordenor.Sdk.Portable.Services.Implementations
             // An empty ID is never tracked, so GetTokenForRequest returns null for it.
             if (requestId == Guid.Empty) return;
             this.semaphoreSlim.Wait();
-            this.tokens.Add(requestId, cts);
-            this.semaphoreSlim.Release();
+            try
+            {
+                // A repeated ID throws here; the slot is given back all the same.
+                this.tokens.Add(requestId, cts);
+            }
+            finally
+            {
+                this.semaphoreSlim.Release();
+            }
         }
 
         public void DeleteRequest(Guid requestId)
@@ -47,14 +54,22 @@ namespace Dordenor.Sdk.Portable.Services.Implementations
             // on it.
             if (this.disposed) return;
             this.semaphoreSlim.Wait();
-            foreach (var cancellationTokenSource in this.tokens)
+            try
             {
-                cancellationTokenSource.Value.Cancel();
+                // Cancel throws for a source that its owner has disposed, or when a callback
+                // throws; the slot is given back all the same.
+                foreach (var cancellationTokenSource in this.tokens)
+                {
+                    cancellationTokenSource.Value.Cancel();
+                }
+                // Cleared after cancelling, so cancelled sources are not handed out by
+                // GetTokenForRequest or cancelled a second time; they are not disposed here.
+                this.tokens.Clear();
             }
-            // Cleared after cancelling, so cancelled sources are not handed out by
-            // GetTokenForRequest or cancelled a second time; they are not disposed here.
-            this.tokens.Clear();
-            this.semaphoreSlim.Release();
+            finally
+            {
+                this.semaphoreSlim.Release();
+            }
         }
 
         public CancellationTokenSource GetTokenForRequest(Guid requestId)
