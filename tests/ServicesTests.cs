@@ -154,6 +154,7 @@ namespace Dordenor.Sdk.Portable.Tests
             var runs = new List<string>();
             Func<string, Func<Task>> job = name => () => { lock (runs) { runs.Add(name); } return Task.CompletedTask; };
             var soon = DateTimeOffset.Now.AddMilliseconds(500);
+            var running = new TaskCompletionSource<bool>();
             using (var tasks = new TaskManager())
             {
                 tasks.Schedule(soon, job("once"));
@@ -161,8 +162,14 @@ namespace Dordenor.Sdk.Portable.Tests
                 tasks.Schedule("replaced", soon, job("replaced"));
                 tasks.Schedule("replaced", soon, job("replacement"));
                 tasks.Cancel("cancelled");
+                tasks.Schedule(soon, () => throw new InvalidOperationException("a failing job"));
+                tasks.Schedule("running", soon, async () => { running.SetResult(true); await Task.Delay(500); });
 
-                await Task.Delay(3000);
+                await running.Task;
+                tasks.Schedule("running", DateTimeOffset.Now.AddSeconds(1.5), job("rescheduled while running"));
+                await Task.Delay(1000);
+                tasks.Cancel("running");
+                await Task.Delay(2500);
             }
 
             Assert.Equal(new[] { "once", "replacement" }, runs.OrderBy(r => r));

@@ -97,7 +97,7 @@ namespace Dordenor.Sdk.Portable.Services.Implementations
 
             // The Auto and UseSecure properties are read here, during construction, so values
             // assigned to them afterwards do not reach this config.
-            analConf.AutoAppLifetimeTracking = AutoAppLifetimeMonitoring;
+            analConf.AutoAppLifetimeTracking = AutoAppLifetimeTracking;
             analConf.AutoAppLifetimeMonitoring = AutoAppLifetimeMonitoring;
             analConf.UseSecure = UseSecureEndPoint;
             analConf.TrackingId = googleAnaliticsTrackId; 

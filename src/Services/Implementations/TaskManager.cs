@@ -6,6 +6,8 @@ using System.Reactive.Linq;
 using System.Reactive.Threading.Tasks;
 using System.Threading.Tasks;
 using Dordenor.Sdk.Abstractions.Services;
+using Dordenor.Sdk.Portable.Extensions;
+using Dordenor.Sdk.Portable.Sentry.Data;
 
 namespace Dordenor.Sdk.Portable.Services.Implementations
 {
@@ -121,13 +123,25 @@ namespace Dordenor.Sdk.Portable.Services.Implementations
                 this.runnerObservable
                     .SkipUntil(taskStartTime)
                     .Take(1)
-                    .Select(x => Observable.FromAsync(async () =>
+                    .Select(x => Observable.FromAsync(async cancellationToken =>
                     {
-                        await task();
+                        try
+                        {
+                            await task();
+                        }
+                        catch (Exception e)
+                        {
+                            // A failing job is reported; thrown on the timer thread, it would end the app.
+                            await e.SendToSentryAsync(ErrorLevel.Error);
+                        }
+
                         // A finished job removes its own entry, so the same key can be scheduled
-                        // again without cancelling it first. If the job throws, this line does not
-                        // run.
-                        this.tasks.TryRemove(key, out _);
+                        // again without cancelling it first. A job cancelled or replaced while it
+                        // ran no longer owns the entry under its key, and leaves it.
+                        if (!cancellationToken.IsCancellationRequested)
+                        {
+                            this.tasks.TryRemove(key, out _);
+                        }
                     }))
                     .Concat()
                     .Subscribe());
