@@ -48,7 +48,8 @@ namespace Dordenor.Sdk.Portable.Tests
         public IEnumerable<TileLayoutDescription> LoadTilesLayouts() => new[]
         {
             new TileLayoutDescription { MobileLayoutKind = "wide", TileType = typeof(WideTileModel) },
-            new TileLayoutDescription { MobileLayoutKind = "broken" }
+            new TileLayoutDescription { MobileLayoutKind = "broken" },
+            new TileLayoutDescription { MobileLayoutKind = "plain", TileType = typeof(object) }
         };
 
         public Dictionary<string, Type> LoadSerializationTypesMap() =>
@@ -72,7 +73,7 @@ namespace Dordenor.Sdk.Portable.Tests
         {
             var factory = await FactoryAsync();
 
-            var models = (await factory.CreateTileModelsAsync(new[] { Pair("news-1", "Video"), Pair("unknown-9", "Video"), Pair("sport-7", "Channel") }))
+            var models = (await factory.CreateTileModelsAsync(new[] { Pair("news-1", "Video", "plain"), Pair("news-1", "Video"), Pair("unknown-9", "Video"), Pair("sport-7", "Channel") }))
                 .Cast<WideTileModel>().ToList();
 
             Assert.Equal(new[] { "news-1 Video wide Morning news 120 0", "sport-7 Channel wide Sport 0 7" },

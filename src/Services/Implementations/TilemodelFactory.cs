@@ -40,6 +40,7 @@ namespace Dordenor.Sdk.Portable.Services.Implementations
             var tilesTask = this.tilesApiConnector.GetTilesAsync(tilesInfo);
             
             var tileModels = new List<IBaseTileModel>();
+            var tileInfoList = new List<TileIdTypePair>();
             foreach (var tileItem in tilesInfo)
             {
                 var tileDescription = this.tilesManager.GetTileLayout(tileItem.MobileLayoutKind);
@@ -47,6 +48,7 @@ namespace Dordenor.Sdk.Portable.Services.Implementations
                 if (tileModel != null)
                 {
                     tileModels.Add(tileModel);
+                    tileInfoList.Add(tileItem);
                 }
             }
 
@@ -54,15 +56,14 @@ namespace Dordenor.Sdk.Portable.Services.Implementations
 
             var baseTileDataModels = await tilesTask.ConfigureAwait(false);
 
-            // Ids must be unique or ToDictionary throws, and this happens before the null check
-            // below.
-            var dataModelById = baseTileDataModels.ToDictionary(t => t.Id);
+            // A repeated id keeps its first data model; no collection gives no dictionary, and the
+            // check below then returns the empty result.
+            var dataModelById = baseTileDataModels?.GroupBy(t => t.Id).ToDictionary(g => g.Key, g => g.First());
             if (baseTileDataModels?.Any() == true)
             {
                 var index = 0;
-                var tileInfoList = tilesInfo.ToList();
-                // Index only lines up with tilesInfo while no model was dropped as null earlier,
-                // because a skipped tile moves every later position by one.
+                // tileInfoList holds the pair of each kept model, so a tile dropped as null earlier
+                // moves no later position.
                 foreach (var model in tileModels)
                 {
                     if (tileInfoList.Count >= index)
@@ -105,7 +106,7 @@ namespace Dordenor.Sdk.Portable.Services.Implementations
         /// </summary>
         private IBaseTileModel CreateTileModel(TileLayoutDescription layoutDescription, TileIdTypePair tileInfo)
         {
-            Contract.Requires<System.ArgumentNullException>(layoutDescription?.TileType != null, $"TilemodelFactory:CreateTileModel - TileType for LayoutKind: {layoutDescription.MobileLayoutKind} is not defined");
+            Contract.Requires<System.ArgumentNullException>(layoutDescription?.TileType != null, $"TilemodelFactory:CreateTileModel - TileType for LayoutKind: {layoutDescription?.MobileLayoutKind} is not defined");
 
             // A layout type that does not implement IBaseTileModel yields null, and callers skip
             // that tile.
