@@ -31,7 +31,7 @@ namespace Dordenor.Sdk.Portable.Services.Implementations
         }
 
         /// <summary>
-        /// Creates tile model based on its descriptor and injects into it requierd models (dataModel, layoutModel, targetType Xml from nav page etc). 
+        /// Creates tile model based on its descriptor and injects into it required models (dataModel, layoutModel, targetType Xml from nav page etc). 
         /// </summary>
         public async Task<IList<IBaseTileModel>> CreateTileModelsAsync(IEnumerable<TileIdTypePair> tilesInfo)
         {
@@ -102,11 +102,11 @@ namespace Dordenor.Sdk.Portable.Services.Implementations
         }
 
         /// <summary>
-        /// Creates tile model based on its descriptor and injects into it requierd models (dataModel, layoutModel, targetType Xml from nav page etc)
+        /// Creates tile model based on its descriptor and injects into it required models (dataModel, layoutModel, targetType Xml from nav page etc)
         /// </summary>
         private IBaseTileModel CreateTileModel(TileLayoutDescription layoutDescription, TileIdTypePair tileInfo)
         {
-            Contract.Requires<System.ArgumentNullException>(layoutDescription?.TileType != null, $"TilemodelFactory:CreateTileModel - TileType for LayoutKind: {layoutDescription?.MobileLayoutKind} is not defined");
+            Contract.Requires<System.ArgumentNullException>(layoutDescription?.TileType != null, $"TileModelFactory:CreateTileModel - TileType for LayoutKind: {layoutDescription?.MobileLayoutKind} is not defined");
 
             // A layout type that does not implement IBaseTileModel yields null, and callers skip
             // that tile.
