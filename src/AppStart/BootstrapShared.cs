@@ -233,11 +233,11 @@ namespace Dordenor.Sdk.Portable.AppStart
         protected void RegisterErrorManager(ILifetimeScope scope)
         {
             var profiles = scope.Resolve<IEnumerable<IErrorsProfile>>();
-            var errorsProvider = scope.Resolve<IErrorsManager>();
+            var errorsManager = scope.Resolve<IErrorsManager>();
 
             foreach (var profile in profiles)
             {
-                errorsProvider.RegisterErrors(profile.LoadErrorDefinitions());
+                errorsManager.RegisterErrors(profile.LoadErrorDefinitions());
             }
         }
     }

@@ -2,6 +2,6 @@ namespace Dordenor.Sdk.Abstractions.Services
 {
     public interface IAssemblyFileService
     {
-        T LoadFileFromAssembly<T>(string assemmblyPath, string filename);
+        T LoadFileFromAssembly<T>(string assemblyPath, string filename);
     }
 }

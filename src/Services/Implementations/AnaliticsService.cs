@@ -22,7 +22,7 @@ namespace Dordenor.Sdk.Portable.Services.Implementations
         protected readonly AnalyticsClientConfig analyticsClientConfig;
         protected readonly IDevicePlatform devicePlatform;
         protected readonly ILifetimeScope scope;
-        private string googleAnaliticsTrackId;
+        private string googleAnalyticsTrackId;
 
         public AnaliticsService(AppSettings appSettings, IDevicePlatform devicePlatform, ISettingsManager settingsManager, ILifetimeScope scope)
         {
@@ -37,7 +37,7 @@ namespace Dordenor.Sdk.Portable.Services.Implementations
             // The track id must be resolved before the config is applied, because the config
             // copies it into the tracker.
             SetAnalyticsTrackId();
-            SetAnaliticsConfig();
+            SetAnalyticsConfig();
         }
 
         public bool AutoAppLifetimeTracking { get; set; }
@@ -84,7 +84,7 @@ namespace Dordenor.Sdk.Portable.Services.Implementations
             }
         }
 
-        private void SetAnaliticsConfig()
+        private void SetAnalyticsConfig()
         {
             if (appSettings == null)
             {
@@ -93,23 +93,23 @@ namespace Dordenor.Sdk.Portable.Services.Implementations
 
             // The tracker config is shared by the whole app, so these values apply to every caller
             // of GoogleAnalytics.Current.
-            var analConf = GoogleAnalytics.Current.Config;
+            var analyticsConfig = GoogleAnalytics.Current.Config;
 
             // The Auto and UseSecure properties are read here, during construction, so values
             // assigned to them afterwards do not reach this config.
-            analConf.AutoAppLifetimeTracking = AutoAppLifetimeTracking;
-            analConf.AutoAppLifetimeMonitoring = AutoAppLifetimeMonitoring;
-            analConf.UseSecure = UseSecureEndPoint;
-            analConf.TrackingId = googleAnaliticsTrackId; 
-            analConf.AppName = appSettings.AppName;
-            analConf.AppVersion = appSettings.AppVersion;
+            analyticsConfig.AutoAppLifetimeTracking = AutoAppLifetimeTracking;
+            analyticsConfig.AutoAppLifetimeMonitoring = AutoAppLifetimeMonitoring;
+            analyticsConfig.UseSecure = UseSecureEndPoint;
+            analyticsConfig.TrackingId = googleAnalyticsTrackId; 
+            analyticsConfig.AppName = appSettings.AppName;
+            analyticsConfig.AppVersion = appSettings.AppVersion;
         }
 
         private void SetAnalyticsTrackId()
         {
             // The app-wide track id is the default and stays in effect when there is no client
             // config, no entry for this platform, or the entry is disabled or has a blank WebId.
-            googleAnaliticsTrackId = appSettings.GoogleAnaliticsTrackId;
+            googleAnalyticsTrackId = appSettings.GoogleAnaliticsTrackId;
 
             if (analyticsClientConfig == null)
             {
@@ -132,7 +132,7 @@ namespace Dordenor.Sdk.Portable.Services.Implementations
 
             if (gaConfig.Enabled && !string.IsNullOrWhiteSpace(gaConfig.WebId))
             {
-                googleAnaliticsTrackId = gaConfig.WebId;
+                googleAnalyticsTrackId = gaConfig.WebId;
             }
         }
 

@@ -13,7 +13,7 @@ namespace Dordenor.Sdk.Portable.Services.Implementations
     {
         private readonly ICurrencyConfiguration currencyConfiguration;
 
-        public CurrencyFormatter(IIndex<string, ICurrencyConfiguration> currencySettingsDict)
+        public CurrencyFormatter(IIndex<string, ICurrencyConfiguration> currencyConfigurations)
         {
             var cultureInfo = CultureInfo.CurrentCulture;
             // Lookup order runs from most to least specific. Example: "en-US", then "en", then the
@@ -24,7 +24,7 @@ namespace Dordenor.Sdk.Portable.Services.Implementations
 
             foreach (var cultureName in cultureNames)
             {
-                if (currencySettingsDict.TryGetValue(cultureName, out currencyConfigurationItem))
+                if (currencyConfigurations.TryGetValue(cultureName, out currencyConfigurationItem))
                 {
                     break;
                 }

@@ -12,7 +12,7 @@ namespace Dordenor.Sdk.Portable.Services.Implementations
   {
     private readonly ITokenManager tokenManager;
 
-    private readonly ISubject<RegisterResponse> whenRegistrationCommpleted = new Subject<RegisterResponse>();
+    private readonly ISubject<RegisterResponse> whenRegistrationCompleted = new Subject<RegisterResponse>();
     private readonly ISubject<GetProfileResponse> whenUserProfileReady = new Subject<GetProfileResponse>();
 
     public DummyUserManager(ITokenManager tokenManager)
@@ -28,7 +28,7 @@ namespace Dordenor.Sdk.Portable.Services.Implementations
     public GetProfileResponse UserProfile { get; set; }
 
 
-    public IObservable<RegisterResponse> WhenRegistrationCompleted { get { return whenRegistrationCommpleted.AsObservable(); } }
+    public IObservable<RegisterResponse> WhenRegistrationCompleted { get { return whenRegistrationCompleted.AsObservable(); } }
 
     public IObservable<GetProfileResponse> WhenUserProfileReady { get { return whenUserProfileReady.AsObservable(); } }
 
@@ -76,7 +76,7 @@ namespace Dordenor.Sdk.Portable.Services.Implementations
       await Task.Delay(100);
       // Subscribers are notified before the task completes, so they run ahead of the caller's
       // continuation.
-      whenRegistrationCommpleted.OnNext(new RegisterResponse());
+      whenRegistrationCompleted.OnNext(new RegisterResponse());
       return true;
     }
 

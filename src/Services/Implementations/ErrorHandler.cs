@@ -16,18 +16,18 @@ namespace Dordenor.Sdk.Portable.Services.Implementations
   public class ErrorHandler : IErrorHandler
   {
     private readonly IErrorsManager errorsManager;
-    private readonly IIndex<Type, IModuleErrorHandler> eventHandlers;
+    private readonly IIndex<Type, IModuleErrorHandler> moduleErrorHandlers;
     private readonly IAlertService alertService;
     private readonly IStringsService stringsService;
 
     public ErrorHandler(
         IErrorsManager errorsManager,
-        IIndex<Type, IModuleErrorHandler> eventHandlers,
+        IIndex<Type, IModuleErrorHandler> moduleErrorHandlers,
         IAlertService alertService,
         IStringsService stringsService)
     {
       this.errorsManager = errorsManager;
-      this.eventHandlers = eventHandlers;
+      this.moduleErrorHandlers = moduleErrorHandlers;
       this.alertService = alertService;
       this.stringsService = stringsService;
     }
@@ -57,13 +57,13 @@ namespace Dordenor.Sdk.Portable.Services.Implementations
       return HandleAsync(errorDefinition, exception);
     }
 
-    protected virtual async Task HandleAsync(ErrorDefinition errorDescription, object exception)
+    protected virtual async Task HandleAsync(ErrorDefinition errorDefinition, object exception)
     {
       // When no handler is registered for this enum type, the error is dropped without any
       // logging.
-      if (eventHandlers.TryGetValue(errorDescription.Code.GetType(), out IModuleErrorHandler handler))
+      if (moduleErrorHandlers.TryGetValue(errorDefinition.Code.GetType(), out IModuleErrorHandler handler))
       {
-        await (handler?.HandleAsync(errorDescription, exception));
+        await (handler?.HandleAsync(errorDefinition, exception));
       }
     }
 

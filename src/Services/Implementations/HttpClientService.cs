@@ -179,9 +179,9 @@ namespace Dordenor.Sdk.Portable.Services.Implementations
         // than thrown.
         CheckInternetConnection();
 
-        using (var cancellationToken = new CancellationTokenSource())
+        using (var cancellationTokenSource = new CancellationTokenSource())
         {
-          await SendMessageAsync(cancellationToken, resp, requestMessage, requestId, jsonSerializerSettings).ConfigureAwait(false);
+          await SendMessageAsync(cancellationTokenSource, resp, requestMessage, requestId, jsonSerializerSettings).ConfigureAwait(false);
         }
       }
       catch (OperationCanceledException)
@@ -231,32 +231,32 @@ namespace Dordenor.Sdk.Portable.Services.Implementations
     }
 
     private async Task SendMessageAsync<TOut>(
-      CancellationTokenSource cancellationToken, ApiResponseWrapper<TOut> resp,
+      CancellationTokenSource cancellationTokenSource, ApiResponseWrapper<TOut> resp,
       HttpRequestMessage requestMessage, Guid requestId, JsonSerializerSettings jsonSerializerSettings) where TOut : ServiceResponse
     {
       if (requestId != Guid.Empty)
       {
-        requestCancellationManager.AddRequest(requestId, cancellationToken);
+        requestCancellationManager.AddRequest(requestId, cancellationTokenSource);
       }
 
       // Random id that links the request and response breadcrumbs of one call; it is not
       // guaranteed to be unique.
-      var rand = new Random().Next(10000000);
+      var breadcrumbId = new Random().Next(10000000);
       // The Headers.Add calls throw if the same message is sent twice, because the headers are
       // already present.
       requestMessage.Headers.Add("X-Api-Date-Format", "iso");
       requestMessage.Headers.Add("X-Api-Resource-Language-Context", localizationService.GetApplicationLanguage().ToLower());
 
-      await LogBreadcrumbBeforeRequestAsync(requestMessage, rand).ConfigureAwait(false);
+      await LogBreadcrumbBeforeRequestAsync(requestMessage, breadcrumbId).ConfigureAwait(false);
 
       HttpResponseMessage respMsg = null;
       Stopwatch sw = new Stopwatch();
       sw.Start();
       try
       {
-        respMsg = await httpClient.SendAsync(requestMessage, cancellationToken.Token).ConfigureAwait(false);
+        respMsg = await httpClient.SendAsync(requestMessage, cancellationTokenSource.Token).ConfigureAwait(false);
       }
-      catch (OperationCanceledException) when (!cancellationToken.IsCancellationRequested)
+      catch (OperationCanceledException) when (!cancellationTokenSource.IsCancellationRequested)
       {
         // Nobody cancelled this request, so the HttpClient's own timeout ran out.
         throw new TimeoutException();
@@ -266,7 +266,7 @@ namespace Dordenor.Sdk.Portable.Services.Implementations
         sw.Stop();
       }
 
-      LogBreadcrumbAfterRequest(requestMessage, respMsg, rand, sw.Elapsed);
+      LogBreadcrumbAfterRequest(requestMessage, respMsg, breadcrumbId, sw.Elapsed);
 
       resp.ResponseHeaders = respMsg.Headers;
       resp.HttpStatusCode = respMsg.StatusCode;
@@ -340,7 +340,7 @@ namespace Dordenor.Sdk.Portable.Services.Implementations
       }
     }
 
-    private async Task LogBreadcrumbBeforeRequestAsync(HttpRequestMessage requestMessage, int rand)
+    private async Task LogBreadcrumbBeforeRequestAsync(HttpRequestMessage requestMessage, int breadcrumbId)
     {
       if (requestMessage == null)
         return;
@@ -353,7 +353,7 @@ namespace Dordenor.Sdk.Portable.Services.Implementations
           Message = "Network request - Request Message",
           Data = new System.Collections.Generic.Dictionary<string, string>()
           {
-            {"uuid", rand.ToString() },
+            {"uuid", breadcrumbId.ToString() },
             {"url", requestMessage.RequestUri.ToString() },
             {"method", requestMessage.Method.Method },
           }
@@ -374,7 +374,7 @@ namespace Dordenor.Sdk.Portable.Services.Implementations
       }
     }
 
-    private void LogBreadcrumbAfterRequest(HttpRequestMessage requestMessage, HttpResponseMessage responseMessage, int rand, TimeSpan duration)
+    private void LogBreadcrumbAfterRequest(HttpRequestMessage requestMessage, HttpResponseMessage responseMessage, int breadcrumbId, TimeSpan duration)
     {
       if (requestMessage == null || responseMessage == null)
         return;
@@ -387,7 +387,7 @@ namespace Dordenor.Sdk.Portable.Services.Implementations
           Message = "Network request - Response Message",
           Data = new System.Collections.Generic.Dictionary<string, string>()
           {
-            {"uuid", rand.ToString() },
+            {"uuid", breadcrumbId.ToString() },
             {"url", requestMessage.RequestUri.ToString() },
             {"method", requestMessage.Method.Method },
             {"status_code", responseMessage.StatusCode.ToString() },

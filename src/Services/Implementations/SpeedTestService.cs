@@ -16,13 +16,13 @@ namespace Dordenor.Sdk.Portable.Services.Implementations
     public class SpeedTestService : ISpeedTestService
     {
         private readonly ISettingsManager settingsManager;
-        private readonly IStringsService stringService;
+        private readonly IStringsService stringsService;
         private readonly ISentryClient sentryClient;
 
-        public SpeedTestService(ISettingsManager settingsManager, IStringsService stringService, ISentryClient sentryClient)
+        public SpeedTestService(ISettingsManager settingsManager, IStringsService stringsService, ISentryClient sentryClient)
         {
             this.settingsManager = settingsManager;
-            this.stringService = stringService;
+            this.stringsService = stringsService;
             this.sentryClient = sentryClient;
         }
 
@@ -35,7 +35,7 @@ namespace Dordenor.Sdk.Portable.Services.Implementations
             if (configuration == null || configuration?.FileArray?.Any() != true)
                 return new SpeedTestInfo
                 {
-                    Message = stringService.Format("sdk.errorOccurred"),
+                    Message = stringsService.Format("sdk.errorOccurred"),
                     MeasuredSpeed = 0,
                     SpeedTo = 0
                 };
@@ -91,7 +91,7 @@ namespace Dordenor.Sdk.Portable.Services.Implementations
                         await sentryClient.CaptureAsync(new SentryEvent(e));
                         return new SpeedTestInfo
                         {
-                            Message = stringService.Format("sdk.errorOccurred"),
+                            Message = stringsService.Format("sdk.errorOccurred"),
                             MeasuredSpeed = 0,
                             SpeedTo = 0
                         };
@@ -103,11 +103,11 @@ namespace Dordenor.Sdk.Portable.Services.Implementations
                 avg = (double) totalSize / totalTime;
                 avg = avg * (1000 / 1024d);
 
-                var speedDescription = configuration.SpeedSteps.OrderBy(s => s.SpeedTo);
+                var speedSteps = configuration.SpeedSteps.OrderBy(s => s.SpeedTo);
                 // Picks the lowest step whose SpeedTo reaches avg, else the highest step; with
                 // steps 500 and 2000, avg 1200 and avg 3000 both give 2000.
-                var speedStep = speedDescription.SkipWhile(s => s.SpeedTo < avg).FirstOrDefault()
-                                ?? speedDescription.LastOrDefault();
+                var speedStep = speedSteps.SkipWhile(s => s.SpeedTo < avg).FirstOrDefault()
+                                ?? speedSteps.LastOrDefault();
 
                 return new SpeedTestInfo
                 {

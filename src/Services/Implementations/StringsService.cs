@@ -231,21 +231,21 @@ namespace Dordenor.Sdk.Portable.Services.Implementations
             var matches = Regex.Matches(translationFormat, regexMatchPluralGroup);
             foreach (var match in matches)
             {
-                var resultString = Regex.Matches(match.ToString(), regexMatchSingleFormat);
-                if (resultString.Count >= 2)
+                var groupParts = Regex.Matches(match.ToString(), regexMatchSingleFormat);
+                if (groupParts.Count >= 2)
                 {
-                    var propertyNameToReplaceItems = Smart.Format(resultString[0].ToString(), dynamicDataObject);
+                    var numberText = Smart.Format(groupParts[0].ToString(), dynamicDataObject);
                     int number = 0;
                     // A group is left as it is when its number does not parse as an int, which
                     // includes the case where the property is missing.
-                    if (int.TryParse(propertyNameToReplaceItems.ToString(), out number))
+                    if (int.TryParse(numberText.ToString(), out number))
                     {
                         List<string> itemsToReplace = new List<string>();
-                        for (int i = 2; i < resultString.Count; i++)
+                        for (int i = 2; i < groupParts.Count; i++)
                         {
-                            itemsToReplace.Add(resultString[i].ToString().RemoveBracelets());
+                            itemsToReplace.Add(groupParts[i].ToString().RemoveBraces());
                         }
-                        translationFormat = translationFormat.Replace(match.ToString(), pluralTextService.PluralizeText(number, resultString[1].ToString().RemoveBracelets(), itemsToReplace.ToArray()));
+                        translationFormat = translationFormat.Replace(match.ToString(), pluralTextService.PluralizeText(number, groupParts[1].ToString().RemoveBraces(), itemsToReplace.ToArray()));
                     }
                 }
             }
