@@ -119,7 +119,7 @@ namespace Dordenor.Sdk.Portable.Services.Implementations
             string platform = devicePlatform.PlatformCodename;
 
             // Only the first entry whose key equals the platform codename is used.
-            var platformConfig = analyticsClientConfig?.Platforms?.Where(x => x.Key == platform).Select(x => new { x.Key, x.Value }).FirstOrDefault();
+            var platformConfig = analyticsClientConfig.Platforms?.Where(x => x.Key == platform).Select(x => new { x.Key, x.Value }).FirstOrDefault();
 
             if (platformConfig == null)
             {

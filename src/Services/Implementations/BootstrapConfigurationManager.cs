@@ -50,14 +50,12 @@ namespace Dordenor.Sdk.Portable.Services.Implementations
 
             if (configurationKeys.Any())
             {
-                var task = commonApiService.GetConfigurationAsync(
+                // ConfigureAwait(false) means the rest of this method may run off the UI thread.
+                var response = await commonApiService.GetConfigurationAsync(
                     new GetSettingsArgs
                     {
-                        Settings = configurationKeys.Where(s => !string.IsNullOrWhiteSpace(s)).Distinct().ToList()
-                    });
-
-                // ConfigureAwait(false) means the rest of this method may run off the UI thread.
-                var response = await task.ConfigureAwait(false);
+                        Settings = configurationKeys
+                    }).ConfigureAwait(false);
 
                 // Settings are stored only through the response handler, so their storage depends
                 // on how it treats the response.

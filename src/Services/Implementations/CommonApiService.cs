@@ -24,13 +24,11 @@ namespace Dordenor.Sdk.Portable.Services.Implementations
         {
             args.PlatformCodename = devicePlatform.PlatformCodename;
 
-            var response = await httpClientService.DoPostAsync<GetSettingsArgs, GetSettingsResponse>(new ApiRequestData<GetSettingsArgs>
+            return await httpClientService.DoPostAsync<GetSettingsArgs, GetSettingsResponse>(new ApiRequestData<GetSettingsArgs>
             {
                 ApiRequestArgs = args,
                 TargetUrl = "Configuration/GetSettings"
             }).ConfigureAwait(false);
-
-            return response;
         }
     }
 }

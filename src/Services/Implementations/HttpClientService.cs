@@ -278,7 +278,7 @@ namespace Dordenor.Sdk.Portable.Services.Implementations
 
         // A null body gives a null ApiResponse; callers must check it.
         resp.ApiResponse =
-          JsonConvert.DeserializeObject<TOut>(respMsgContentString, jsonSerializerSettings != null ? jsonSerializerSettings : defaultJsonSerializerSettings);
+          JsonConvert.DeserializeObject<TOut>(respMsgContentString, jsonSerializerSettings ?? defaultJsonSerializerSettings);
 
         // A 2xx reply whose result reports failure is logged but left with its default status
         // code.
@@ -330,7 +330,7 @@ namespace Dordenor.Sdk.Portable.Services.Implementations
       {
         // The query string is cut from the logged URI unless "?" is the last character.
         var endQueryStringIndex = requestMessage.RequestUri.AbsoluteUri.IndexOf('?');
-        exception.Data.Add("Request method", requestMessage.Method.Method.ToString());
+        exception.Data.Add("Request method", requestMessage.Method.Method);
         exception.Data.Add("Request URI", endQueryStringIndex < 0 || endQueryStringIndex >= requestMessage.RequestUri.AbsoluteUri.Length - 1 ? requestMessage.RequestUri.AbsoluteUri : requestMessage.RequestUri.AbsoluteUri.Substring(0, endQueryStringIndex));
         await exception.SendToSentryAsync(errorLevel).ConfigureAwait(false);
       }

@@ -39,8 +39,7 @@ namespace Dordenor.Sdk.Portable.Services.Implementations
         {
             if (requestId == Guid.Empty) return;
             this.semaphoreSlim.Wait();
-            CancellationTokenSource token;
-            if (this.tokens.TryGetValue(requestId, out token))
+            if (this.tokens.TryGetValue(requestId, out _))
             {
                 // Only drops the entry; the source is neither cancelled nor disposed here.
                 this.tokens.Remove(requestId);

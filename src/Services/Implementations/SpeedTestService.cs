@@ -32,7 +32,7 @@ namespace Dordenor.Sdk.Portable.Services.Implementations
             // result is returned instead.
             var configToken = (JObject) settingsManager.GetSetting("Ipott.VideoTest.Config.VideoTestConfiguration");
             var configuration = configToken?.ToObject<VideoTestConfiguration>();
-            if (configuration == null || configuration?.FileArray?.Any() != true)
+            if (configuration == null || configuration.FileArray?.Any() != true)
                 return new SpeedTestInfo
                 {
                     Message = stringsService.Format("sdk.errorOccurred"),

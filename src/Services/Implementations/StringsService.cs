@@ -235,10 +235,9 @@ namespace Dordenor.Sdk.Portable.Services.Implementations
                 if (groupParts.Count >= 2)
                 {
                     var numberText = Smart.Format(groupParts[0].ToString(), dynamicDataObject);
-                    int number = 0;
                     // A group is left as it is when its number does not parse as an int, which
                     // includes the case where the property is missing.
-                    if (int.TryParse(numberText.ToString(), out number))
+                    if (int.TryParse(numberText, out var number))
                     {
                         List<string> itemsToReplace = new List<string>();
                         for (int i = 2; i < groupParts.Count; i++)

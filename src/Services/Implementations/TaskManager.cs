@@ -53,7 +53,7 @@ namespace Dordenor.Sdk.Portable.Services.Implementations
             // An unknown key counts as cancelled, so a first Schedule with a new key always goes
             // ahead.
             var canCancel = true;
-            if (this.tasks.TryGetValue(key, out var subscription))
+            if (this.tasks.TryGetValue(key, out _))
             {
                 try
                 {
