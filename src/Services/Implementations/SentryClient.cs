@@ -28,7 +28,7 @@ namespace Dordenor.Sdk.Portable.Services.Implementations
         private readonly JsonSerializerSettings eventJsonSettings = new StandardJsonSerializerSettings
         {
             ContractResolver = new DefaultContractResolver { NamingStrategy = new SnakeCaseNamingStrategy() },
-        Converters = { new StringEnumConverter(new CamelCaseNamingStrategy()) }
+            Converters = { new StringEnumConverter(new CamelCaseNamingStrategy()) }
         };
 
         private readonly AppSettings appSettings;

@@ -175,7 +175,7 @@ namespace Dordenor.Sdk.Portable.Services.Implementations
 
             var resourceDeviceTextResourceAsset = GetPathForLanguage(customStringsFilesPaths, deviceLanguage);
 
-            // if no explicit force language and different culure than default, then extend default translations with target ones
+            // if no explicit force language and different culture than default, then extend default translations with target ones
             if (!defaultLanguage.StartsWith(appLanguage, StringComparison.InvariantCultureIgnoreCase) && !string.IsNullOrWhiteSpace(resourceDeviceTextResourceAsset))
             {
                 // extend default translations
